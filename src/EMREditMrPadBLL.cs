@@ -6,7 +6,6 @@ using ELBEREX.EmrSysDAL;
 using ELBEREX.EmrSysCom;
 using ELBEREX.EmrSysUserCtl;
 using ELBEREX.EmrSysAdaper;
-using ELBEREX.EmrSysWebservices;
 
 namespace ELBEREX.OutpatientEMREdit
 {
@@ -365,9 +364,7 @@ namespace ELBEREX.OutpatientEMREdit
                             objArrParams[2] = objTempletInfo.access_path;
                             if (false == EMRArchiveAdaperUse.retrieveEmrFile(objArrParams))
                             {
-                                // The message shows strTempletFileName from the dictionary row,
-                                // not the name of the template the user chose.
-                                MessageBox.Show("【" + strTempletFileName + "】模板文件未挂接!");
+                                MessageBox.Show("【" + objTempletInfo.templet_file_name + "】模板文件未挂接!");
                                 objPad.PadSetFocus();
                                 return false;
                             }

@@ -15,7 +15,10 @@ namespace ELBEREX.OutpatientEMREdit
 
 		public static bool addMrFileOpen(int nDocumentMode,int nFileNo,string strFileName)
 		{
-			return true;
+			string strSql="INSERT INTO MR_FILE_OPEN (PATIENT_ID,VISIT_ID,FILE_NAME,OPER_TYPE,USER_ID,USER_NAME,DEPT_NAME,COMPUTER)";
+			strSql+=" values ($1,$2,$3,$4,$5,$6,$7,$8)";
+			return DALUse.ExecuteSql(strSql,EmrSysPubVar.getCurPatientID(),EmrSysPubVar.getCurPatientVisitID(),strFileName,nDocumentMode,
+				EmrSysPubVar.getUserID(),EmrSysPubVar.getOperator(),EmrSysPubVar.getDeptName(),EmrSysPubVar.getComputerName())>0;
 		}
 
 		public static string fileIsEditStatus(string strFileName)
