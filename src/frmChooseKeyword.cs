@@ -10,6 +10,7 @@ namespace ELBEREX.OutpatientEMREdit
     public class frmChooseKeyword : frmChooseBase
     {
         private TreeView tvKeyword = new TreeView();
+        private mr_templet_info m_mr_templet_info;
 
         public frmChooseKeyword()
         {
@@ -29,13 +30,14 @@ namespace ELBEREX.OutpatientEMREdit
         {
             if (this.tvKeyword.SelectedNode != null)
             {
+                this.m_mr_templet_info = (mr_templet_info) this.tvKeyword.SelectedNode.Tag;
                 base.DialogResult = System.Windows.Forms.DialogResult.OK;
             }
         }
 
         public mr_templet_info getTempletInfo()
         {
-            return (mr_templet_info) this.tvKeyword.SelectedNode.Tag;
+            return this.m_mr_templet_info;
         }
     }
 }
