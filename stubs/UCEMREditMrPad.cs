@@ -6,7 +6,7 @@
 //   keyword button <<名称>>   (double-click raises PadKeywordButtonClick)
 //   micro field   {@名称}     (PadUpdateMicroField writes the recorded value in its place)
 // F2 raises PadKeywordSelected with the selected text; a right click raises PadRightClick.
-// Character offsets are counted from the start of the document.
+// A character offset counts from the start of its row (the line of the caret).
 namespace ELBEREX.EmrSysUserCtl
 {
 	using System;
@@ -64,18 +64,24 @@ namespace ELBEREX.EmrSysUserCtl
 
 		public void PadGetCurCursorPos(ref int nRow, ref int nCol, ref int nX, ref int nY, ref int nCharOffset, bool bFlag)
 		{
-			nCharOffset = this.rtbDocument.SelectionStart;
-			nRow = this.rtbDocument.GetLineFromCharIndex(nCharOffset);
-			nCol = nCharOffset - this.rtbDocument.GetFirstCharIndexFromLine(nRow);
-			nX = this.rtbDocument.GetPositionFromCharIndex(nCharOffset).X;
-			nY = this.rtbDocument.GetPositionFromCharIndex(nCharOffset).Y;
+			int nCaret = this.rtbDocument.SelectionStart;
+			nRow = this.rtbDocument.GetLineFromCharIndex(nCaret);
+			nCol = nCaret - this.rtbDocument.GetFirstCharIndexFromLine(nRow);
+			nCharOffset = nCol;
+			nX = this.rtbDocument.GetPositionFromCharIndex(nCaret).X;
+			nY = this.rtbDocument.GetPositionFromCharIndex(nCaret).Y;
 		}
 
 		public void PadSetSel(int nStartRow, int nStartCol, int nStartX, int nStartY, int nStartOffset, int nEndRow, int nEndCol, int nEndX, int nEndY, int nEndOffset)
 		{
-			int nStart = Math.Max(0, Math.Min(nStartOffset, this.rtbDocument.TextLength));
-			int nEnd = Math.Max(nStart, Math.Min(nEndOffset, this.rtbDocument.TextLength));
-			this.rtbDocument.Select(nStart, nEnd - nStart);
+			int nStart = this.getCharIndex(nStartRow, nStartOffset);
+			this.rtbDocument.Select(nStart, Math.Max(0, this.getCharIndex(nEndRow, nEndOffset) - nStart));
+		}
+
+		private int getCharIndex(int nRow, int nCharOffset)
+		{
+			int nRowStart = this.rtbDocument.GetFirstCharIndexFromLine(nRow);
+			return Math.Max(nRowStart, Math.Min(nRowStart + nCharOffset, this.rtbDocument.TextLength));
 		}
 
 		public void PadSetFocus() { this.rtbDocument.Focus(); }
