@@ -3,7 +3,7 @@
 // Its markings in the document's text:
 //   text field    {名称:内容}
 //   table field   a line "[[名称", one line a row, then a line "]]"
-//   keyword button <<名称>>   (double-click raises PadKeywordButtonClick)
+//   keyword button <<名称>>   (double-click puts the caret before it and raises PadKeywordButtonClick)
 //   micro field   {@名称}     (PadUpdateMicroField writes the recorded value in its place)
 // F2 raises PadKeywordSelected with the selected text; a right click raises PadRightClick.
 // A character offset counts from the start of its row (the line of the caret).
@@ -49,10 +49,12 @@ namespace ELBEREX.EmrSysUserCtl
 
 		private void rtbDocument_DoubleClick(object sender, EventArgs e)
 		{
+			int nClicked = this.rtbDocument.GetCharIndexFromPosition(this.rtbDocument.PointToClient(Control.MousePosition));
 			foreach (Match m in Regex.Matches(this.rtbDocument.Text, "<<([^<>\n]+)>>"))
 			{
-				if (m.Index <= this.rtbDocument.SelectionStart && this.rtbDocument.SelectionStart <= m.Index + m.Length)
+				if (m.Index <= nClicked && nClicked < m.Index + m.Length)
 				{
+					this.rtbDocument.Select(m.Index, 0);
 					this.PerformKeywordButtonClick(m.Groups[1].Value);
 				}
 			}
