@@ -329,7 +329,7 @@ namespace ELBEREX.OutpatientEMREdit
             { 
                 strSql = strSql + " " + Convert.ToDecimal(d).ToString() + ")";
             }
-			return(DALUse.ExecuteSql(strSql)>1);
+			return(DALUse.ExecuteSql(strSql)>0);
 		}
 		
 		public static bool deletePatDiagnosis(string strDiagClass,string[] strDiagnosisTypeName)
@@ -354,7 +354,7 @@ namespace ELBEREX.OutpatientEMREdit
             {
                 strSql = strSql + "   AND  ( diagnosis_type_name in (" + strNames + ")) ";
             }
-			return(DALUse.ExecuteSql(strSql)>1);
+			return(DALUse.ExecuteSql(strSql)>0);
 		}
 
 		public static bool deletePatDiagnosisRow(DataRow objDataRow,string strDiagClass)
@@ -365,7 +365,7 @@ namespace ELBEREX.OutpatientEMREdit
 			strSql=strSql+"   AND  ( diagnosis_type_name ='"+SqlQuote(strDiagClass)+"') ";
 			strSql=strSql+"  AND (DIAGNOSIS_NO="+Convert.ToDecimal(objDataRow["序号"]).ToString()+") ";
 			strSql=strSql+" AND (DIAGNOSIS_SUB_NO="+Convert.ToDecimal(objDataRow["子号"]).ToString()+")";
-			return(DALUse.ExecuteSql(strSql)>1);
+			return(DALUse.ExecuteSql(strSql)>0);
 		}
 
 		public static DataSet getSymbol()

@@ -144,14 +144,14 @@ namespace ELBEREX.OutpatientEMREdit.Tests
             Assert.Equal("感冒", dr["诊断名称"]);
             dr["子号"] = 1;
             dr["诊断名称"] = "病毒性'感冒";
-            EMREditMrPadDAL.updatePatDiagnosis(dr);
+            Assert.True(EMREditMrPadDAL.updatePatDiagnosis(dr));
             Assert.Equal(new DateTime(2026, 3, 1, 8, 0, 0), DALUse.GetSingle("select diagnosis_date from pat_diagnosis where diagnosis_desc = '病毒性''感冒'"));
 
-            EMREditMrPadDAL.deletePatDiagnosisRow(dr, "门诊诊断");
+            Assert.True(EMREditMrPadDAL.deletePatDiagnosisRow(dr, "门诊诊断"));
             Assert.Equal(new[] { "感冒" }, Column(EMREditMrPadDAL.getPatDiagnosis("M", "门诊诊断"), "诊断名称"));
-            EMREditMrPadDAL.deletePatDiagnosis("M", new[] { "门诊诊断" });
+            Assert.True(EMREditMrPadDAL.deletePatDiagnosis("M", new[] { "门诊诊断" }));
             Assert.Equal(new[] { "肺炎" }, Column(EMREditMrPadDAL.getPatDiagnosis("M", ""), "诊断名称"));
-            EMREditMrPadDAL.deletePatDiagnosis("M", null);
+            Assert.True(EMREditMrPadDAL.deletePatDiagnosis("M", null));
             Assert.Equal(1L, DALUse.GetSingle("select count(*) from pat_diagnosis"));
         }
 
