@@ -64,6 +64,7 @@ namespace ELBEREX.OutpatientEMREdit
         /// </summary>
         private void btnNew_Click(object sender, EventArgs e)
         {
+            // 病历目录的根为 "0"
             DataTable dtCatalog = EMREditDAL.getEmrCatalog("0").Tables[0];
             if (dtCatalog.Rows.Count == 0)
             {
