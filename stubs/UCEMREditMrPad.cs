@@ -70,8 +70,9 @@ namespace ELBEREX.EmrSysUserCtl
 			nRow = this.rtbDocument.GetLineFromCharIndex(nCaret);
 			nCol = nCaret - this.rtbDocument.GetFirstCharIndexFromLine(nRow);
 			nCharOffset = nCol;
-			nX = this.rtbDocument.GetPositionFromCharIndex(nCaret).X;
-			nY = this.rtbDocument.GetPositionFromCharIndex(nCaret).Y;
+			System.Drawing.Point ptCaret = this.rtbDocument.GetPositionFromCharIndex(nCaret);
+			nX = ptCaret.X;
+			nY = ptCaret.Y;
 		}
 
 		public void PadSetSel(int nStartRow, int nStartCol, int nStartX, int nStartY, int nStartOffset, int nEndRow, int nEndCol, int nEndX, int nEndY, int nEndOffset)
