@@ -300,6 +300,10 @@ namespace ELBEREX.OutpatientEMREdit
             {
                 strSql = strSql + " to_date('" + SqlQuote(d) + "','YYYY-MM-DD HH24:MI:SS'),";
             }
+            else
+            {
+                strSql += " NULL,";
+            }
             strSql = strSql + " '" + SqlQuote(objDataRow["诊断编码"].ToString()) + "',";
             strSql = strSql + " '" + SqlQuote(objDataRow["医师"].ToString()) + "',";
             strSql = strSql + " '" + SqlQuote(objDataRow["实习医师"].ToString()) + "',";

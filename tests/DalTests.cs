@@ -146,11 +146,15 @@ namespace ELBEREX.OutpatientEMREdit.Tests
             dr["诊断名称"] = "病毒性'感冒";
             Assert.True(EMREditMrPadDAL.updatePatDiagnosis(dr));
             Assert.Equal(new DateTime(2026, 3, 1, 8, 0, 0), DALUse.GetSingle("select diagnosis_date from pat_diagnosis where diagnosis_desc = '病毒性''感冒'"));
+            DataRow drNoDate = EMREditMrPadDAL.getPatDiagnosis("M", "出院诊断").Tables[0].Rows[0];
+            drNoDate["子号"] = 1;
+            Assert.True(EMREditMrPadDAL.updatePatDiagnosis(drNoDate));
+            Assert.Equal(2L, DALUse.GetSingle("select count(*) from pat_diagnosis where diagnosis_type_name = '出院诊断' and diagnosis_date is null"));
 
             Assert.True(EMREditMrPadDAL.deletePatDiagnosisRow(dr, "门诊诊断"));
             Assert.Equal(new[] { "感冒" }, Column(EMREditMrPadDAL.getPatDiagnosis("M", "门诊诊断"), "诊断名称"));
             Assert.True(EMREditMrPadDAL.deletePatDiagnosis("M", new[] { "门诊诊断" }));
-            Assert.Equal(new[] { "肺炎" }, Column(EMREditMrPadDAL.getPatDiagnosis("M", ""), "诊断名称"));
+            Assert.Equal(new[] { "肺炎", "肺炎" }, Column(EMREditMrPadDAL.getPatDiagnosis("M", ""), "诊断名称"));
             Assert.True(EMREditMrPadDAL.deletePatDiagnosis("M", null));
             Assert.Equal(1L, DALUse.GetSingle("select count(*) from pat_diagnosis"));
         }
