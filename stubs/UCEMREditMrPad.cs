@@ -153,18 +153,20 @@ namespace ELBEREX.EmrSysUserCtl
 				string strLastRow = strRows.Substring(strRows.LastIndexOf('\n') + 1);
 				this.rtbDocument.Select(g.Index + g.Length, 0);
 				this.rtbDocument.SelectedText = strLastRow + "\n";
+				this.rtbDocument.Invalidate();
 			}
 		}
 
-		public void PadInsertText(string strText) { this.rtbDocument.SelectedText = strText; }
+		public void PadInsertText(string strText) { this.rtbDocument.SelectedText = strText; this.rtbDocument.Invalidate(); }
 
 		public void PadSetPasteMode(int nPasteMode) { this.m_nPasteMode = nPasteMode; }
 
-		public void PadEditPaste() { this.rtbDocument.SelectedText = Clipboard.GetText(); }
+		public void PadEditPaste() { this.rtbDocument.SelectedText = Clipboard.GetText(); this.rtbDocument.Invalidate(); }
 
 		public void PadFileInsert(string strFileName, int nFlag)
 		{
 			this.rtbDocument.SelectedText = File.ReadAllText(strFileName).Replace("\r\n", "\n");
+			this.rtbDocument.Invalidate();
 		}
 
 		public void PadEditReplaceInternal(string strFind, string strReplace, int nFlag)
