@@ -56,7 +56,7 @@ namespace ELBEREX.OutpatientEMREdit
 
 
             /// 本页...
-            string strPrefix = strButtonName.Substring(0, 2);
+            string strPrefix = strButtonName.Substring(0, Math.Min(2, strButtonName.Length));
             if ("本页" == strPrefix)
             {
                 // The cursor position must be captured before PadFindField moves the caret to the
@@ -130,7 +130,7 @@ namespace ELBEREX.OutpatientEMREdit
 
 
             /// 添加XXX
-            strPrefix = strButtonName.Substring(0, 2);
+            strPrefix = strButtonName.Substring(0, Math.Min(2, strButtonName.Length));
             if ("添加" == strPrefix)
             {
                 string strTempletName = "";
@@ -236,10 +236,12 @@ namespace ELBEREX.OutpatientEMREdit
                     if (objChooseMan.ShowDialog() == DialogResult.OK)
                     {
                         strResult = objChooseMan.getManList();
+                        objChooseMan.Dispose();
                         objPad.PadInsertText(strResult);
                         objPad.PadSetFocus();
                         return true;
                     }
+                    objChooseMan.Dispose();
                     return false;
                 default:
                     break;
@@ -346,9 +348,11 @@ namespace ELBEREX.OutpatientEMREdit
                         if (objChooseItem.ShowDialog() == DialogResult.OK)
                         {
                             strResult = objChooseItem.getItemList();
+                            objChooseItem.Dispose();
                             objPad.PadInsertText(strResult);
                             return true;
                         }
+                        objChooseItem.Dispose();
                         break;
 
                         /// 关键词模板
@@ -358,6 +362,7 @@ namespace ELBEREX.OutpatientEMREdit
                         if (objChooseKeyword.ShowDialog() == DialogResult.OK)
                         {
                             mr_templet_info objTempletInfo = objChooseKeyword.getTempletInfo();
+                            objChooseKeyword.Dispose();
                             object[] objArrParams = new object[3];
                             objArrParams[0] = 2;
                             objArrParams[1] = objTempletInfo.templet_file_name;
@@ -373,6 +378,7 @@ namespace ELBEREX.OutpatientEMREdit
                         }
                         else
                         {
+                            objChooseKeyword.Dispose();
                             return false;
                         }
 

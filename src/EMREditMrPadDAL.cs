@@ -518,7 +518,7 @@ namespace ELBEREX.OutpatientEMREdit
 					}
 					case 9://主任医师
 					{
-						if(String.IsNullOrEmpty(mu_file_info.parent_id) && (mu_file_info.supper_id.Length>0))
+						if(String.IsNullOrEmpty(mu_file_info.parent_id) && !String.IsNullOrEmpty(mu_file_info.supper_id))
 						{
 							if(EmrSysPubFunction.getUserAuthority(mu_file_info.supper_id)>=9)//审签人为主任医师
 								break;

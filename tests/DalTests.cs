@@ -192,6 +192,12 @@ namespace ELBEREX.OutpatientEMREdit.Tests
             Assert.Equal("D8|D9", info.parent_id + "|" + info.supper_id);
             Assert.Equal("D8|D9", DALUse.GetSingle("select parent_doctor_id || '|' || super_doctor_id from mr_on_line"));
             Assert.Equal("D8|副主任|D9|主任", DALUse.GetSingle("select parent_id || '|' || parent_name || '|' || supper_id || '|' || supper_name from mr_file_index"));
+
+            // a chief over a file that has neither a superior nor a chief yet takes the chief place
+            info = SignFile("D1", "1");
+            info.parent_id = info.supper_id = null;
+            Assert.Equal(8, EMREditMrPadDAL.getPatientPriorityByGroup(info));
+            Assert.Equal("D9|主任", info.supper_id + "|" + info.supper_name);
         }
 
         [Fact]

@@ -111,6 +111,7 @@ namespace ELBEREX.OutpatientEMREdit.Tests
             this.Document("{主诉:头痛\n三天}{诊断:}", 14);
             Assert.True(EMREditMrPadBLL.DowithKeywordButton(this.pad, "本页主诉", true));
             Assert.Equal("{主诉:头痛\n三天}{诊断:头痛三天}", this.pad.Text);
+            Assert.False(EMREditMrPadBLL.DowithKeywordButton(this.pad, "字", true));
 
             this.Document("[[用药\n药名 剂量\n阿莫西林 0.5g\n]]", 0);
             Assert.True(EMREditMrPadBLL.DowithKeywordButton(this.pad, "添加用药", true));
