@@ -15,16 +15,16 @@ namespace ELBEREX.OutpatientEMREdit
         protected void InitializeComponent(Control ctlList, string strText)
         {
             ctlList.Location = new Point(8, 8);
-            ctlList.Size = new System.Drawing.Size(0xf5, 0x113);
-            this.btnOK.Location = new Point(0x5d, 0x121);
+            ctlList.Size = new System.Drawing.Size(245, 275);
+            this.btnOK.Location = new Point(93, 289);
             this.btnOK.Name = "btnOK";
             this.btnOK.Text = "确定";
             this.btnOK.Click += new EventHandler(this.btnOK_Click);
-            this.btnCancel.Location = new Point(0xb2, 0x121);
+            this.btnCancel.Location = new Point(178, 289);
             this.btnCancel.Name = "btnCancel";
             this.btnCancel.Text = "取消";
             this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            base.ClientSize = new System.Drawing.Size(0x105, 320);
+            base.ClientSize = new System.Drawing.Size(261, 320);
             base.Controls.Add(ctlList);
             base.Controls.Add(this.btnOK);
             base.Controls.Add(this.btnCancel);
