@@ -461,13 +461,13 @@ namespace ELBEREX.OutpatientEMREdit
 			if(mu_file_info.creator_id==EmrSysPubVar.getDbUser())//该病历创建人是本人
 				return 0;
 			string strSql;
-			int nlu=EmrSysPubFunction.getUserAuthority();
-			short n=Convert.ToInt16(nlu-1);
+			int nUserAuthority=EmrSysPubFunction.getUserAuthority();
+			short nPriority=Convert.ToInt16(nUserAuthority-1);
 			if(mu_file_info.file_flag=="T")//审签状态为临时文件
 			{
-				if(nlu>EmrSysPubFunction.getUserAuthority(mu_file_info.creator_id))//当前用户级而高于病历创建用户级
+				if(nUserAuthority>EmrSysPubFunction.getUserAuthority(mu_file_info.creator_id))//当前用户级而高于病历创建用户级
 				{
-					switch(nlu)
+					switch(nUserAuthority)
 					{
 						case 2://上级医师签名
 						{
@@ -498,9 +498,9 @@ namespace ELBEREX.OutpatientEMREdit
 					}
 				}
 			}
-			else	if(nlu>Convert.ToInt16(mu_file_info.file_flag))
+			else	if(nUserAuthority>Convert.ToInt16(mu_file_info.file_flag))
 			{
-				switch(nlu)
+				switch(nUserAuthority)
 				{
 					case 2://上级医师签名
 					{
@@ -570,7 +570,7 @@ namespace ELBEREX.OutpatientEMREdit
 					}
 				}
 			}
-			return n;
+			return nPriority;
 		}
 
         public static DataSet getPatDiagnose()

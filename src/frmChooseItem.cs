@@ -19,8 +19,8 @@ namespace ELBEREX.OutpatientEMREdit
 
         public void setMrCode(string strMrCode)
         {
-            TreeNode nodeto = null;
-            EMREditMrPadBLL.fillTreeEmrItem(ref this.tvItem, ref nodeto, strMrCode, strMrCode.Length + 2, strMrCode);
+            TreeNode parentNode = null;
+            EMREditMrPadBLL.fillTreeEmrItem(ref this.tvItem, ref parentNode, strMrCode, strMrCode.Length + 2, strMrCode);
             this.tvItem.ExpandAll();
         }
 

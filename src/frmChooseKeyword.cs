@@ -22,8 +22,8 @@ namespace ELBEREX.OutpatientEMREdit
 
         public void setMrCode(string strMrCode)
         {
-            TreeNode nodeto = null;
-            EMREditMrPadBLL.fillTreeEmrKeywordItem(ref this.tvKeyword, ref nodeto, strMrCode, strMrCode.Length + 2, strMrCode);
+            TreeNode parentNode = null;
+            EMREditMrPadBLL.fillTreeEmrKeywordItem(ref this.tvKeyword, ref parentNode, strMrCode, strMrCode.Length + 2, strMrCode);
         }
 
         protected override void btnOK_Click(object sender, EventArgs e)

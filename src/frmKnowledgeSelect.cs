@@ -42,9 +42,9 @@ namespace ELBEREX.OutpatientEMREdit
 
         public void setKnowledgeID(string strClassCode)
         {
-            TreeNode nodeto = null;
+            TreeNode parentNode = null;
             this.tvKnowledge.Nodes.Clear();
-            EMREditMrPadBLL.fillTreeEmrKnowledgeItem(ref this.tvKnowledge, ref nodeto, strClassCode, 0);
+            EMREditMrPadBLL.fillTreeEmrKnowledgeItem(ref this.tvKnowledge, ref parentNode, strClassCode, 0);
         }
 
         protected override void btnOK_Click(object sender, EventArgs e)

@@ -41,8 +41,7 @@ namespace ELBEREX.OutpatientEMREdit
             // open until a template node is chosen.
             if ((selectedNode != null) && (selectedNode.ImageIndex != 0))
             {
-                mr_templet_info tag = (mr_templet_info) selectedNode.Tag;
-                this.m_mr_templet_info = tag;
+                this.m_mr_templet_info = (mr_templet_info) selectedNode.Tag;
                 base.DialogResult = System.Windows.Forms.DialogResult.OK;
                 base.Close();
             }
@@ -54,15 +53,15 @@ namespace ELBEREX.OutpatientEMREdit
             // Also matches the department's "99" code: the last two characters of the department
             // code are replaced with "99", e.g. "030102" also matches "030199". Assumes the
             // department code has at least two characters, or Substring throws.
-            string strStatementForODBC = "select mr_code,mr_name from mr_templet_index t  where t.mr_attr = '1' and t.mr_class = '" + EscapeSql(this.m_strClassCode) + "' and t.file_flag = 3 and (t.dept_code = '*' or t.dept_code = '" + EscapeSql(strDeptCode) + "' or t.dept_code ='" + EscapeSql(strDeptCode.Substring(0, strDeptCode.Length - 2)) + "'||'99') order by mr_code";
-            codeStruc struc = EmrSysPubFunction.openCodeInput(strStatementForODBC);
-            if (!string.IsNullOrEmpty(struc.codeitem))
+            string strSql = "select mr_code,mr_name from mr_templet_index t  where t.mr_attr = '1' and t.mr_class = '" + EscapeSql(this.m_strClassCode) + "' and t.file_flag = 3 and (t.dept_code = '*' or t.dept_code = '" + EscapeSql(strDeptCode) + "' or t.dept_code ='" + EscapeSql(strDeptCode.Substring(0, strDeptCode.Length - 2)) + "'||'99') order by mr_code";
+            codeStruc objCodeStruc = EmrSysPubFunction.openCodeInput(strSql);
+            if (!string.IsNullOrEmpty(objCodeStruc.codeitem))
             {
                 // Searches each root in order and selects the first node whose template mr_code
                 // equals the picked code.
-                foreach (TreeNode node2 in this.tvTempletTree.Nodes)
+                foreach (TreeNode rootNode in this.tvTempletTree.Nodes)
                 {
-                    TreeNode nodeToFind = this.FindTemplet(node2, struc.codeitem);
+                    TreeNode nodeToFind = this.FindTemplet(rootNode, objCodeStruc.codeitem);
                     if (nodeToFind != null)
                     {
                         this.tvTempletTree.SelectedNode = nodeToFind;
@@ -95,9 +94,9 @@ namespace ELBEREX.OutpatientEMREdit
                 return tnParent;
             }
             TreeNode nodeToFind = null;
-            foreach (TreeNode node2 in tnParent.Nodes)
+            foreach (TreeNode childNode in tnParent.Nodes)
             {
-                nodeToFind = this.FindTemplet(node2, strMrCode);
+                nodeToFind = this.FindTemplet(childNode, strMrCode);
                 if (nodeToFind != null)
                 {
                     return nodeToFind;
@@ -108,14 +107,14 @@ namespace ELBEREX.OutpatientEMREdit
 
         private void frmTempletSel_Load(object sender, EventArgs e)
         {
-            TreeNode nodeto = null;
+            TreeNode parentNode = null;
             // Two passes fill the tree: first the class plus the current department's templates,
             // then the class plus "99" shared templates; each accepts only codes two characters
             // longer than its prefix.
             string strMrCodePrefix = this.m_strClassCode + EmrSysPubVar.getStandardDeptCode();
-            EMREditBLL.fillTreeTempletFile(ref this.tvTempletTree, ref nodeto, this.m_strClassCode, strMrCodePrefix, strMrCodePrefix.Length + 2, this.m_nFileNo);
+            EMREditBLL.fillTreeTempletFile(ref this.tvTempletTree, ref parentNode, this.m_strClassCode, strMrCodePrefix, strMrCodePrefix.Length + 2, this.m_nFileNo);
             strMrCodePrefix = this.m_strClassCode + "99";
-            EMREditBLL.fillTreeTempletFile(ref this.tvTempletTree, ref nodeto, this.m_strClassCode, strMrCodePrefix, strMrCodePrefix.Length + 2, this.m_nFileNo);
+            EMREditBLL.fillTreeTempletFile(ref this.tvTempletTree, ref parentNode, this.m_strClassCode, strMrCodePrefix, strMrCodePrefix.Length + 2, this.m_nFileNo);
             // For class "AC" with file number 0 and a non-empty house man id, the dialog is
             // refused and closed after the tree is filled, so no template is returned.
             if ((this.m_strClassCode.Equals("AC") && (this.m_nFileNo == 0)) && (EmrSysPubVar.getHouseManID().Length > 0))
