@@ -124,7 +124,7 @@ namespace ELBEREX.OutpatientEMREdit
                 {
                     // Convert.ToInt32 throws if the scalar is not numeric text; no catch here, so
                     // such an error reaches the caller.
-                    return Convert.ToInt32(objValue.ToString()) > 0 ? true : false;
+                    return Convert.ToInt32(objValue.ToString()) > 0;
                 }
             }
 		}

@@ -251,7 +251,6 @@ namespace ELBEREX.OutpatientEMREdit
             /// 从电子病历之间的联接中取
             string strTempletFileName = "";
             string strAccessPath = "";
-            DataSet dsTemp = new DataSet();
             string strMrCode = "";
             string strMrAttr = "";
 
@@ -266,7 +265,7 @@ namespace ELBEREX.OutpatientEMREdit
             strSql += " or dept_code='tzk'";
             strSql += " or dept_code='" + SqlQuote(EmrSysPubVar.getStandardDeptCode()) + "')";          /// 本科室
 
-            dsTemp = DALUse.Query(strSql);
+            DataSet dsTemp = DALUse.Query(strSql);
             if (dsTemp.Tables.Count > 0)
             {
                 DataTable dtTemplet = dsTemp.Tables[0];
@@ -429,8 +428,7 @@ namespace ELBEREX.OutpatientEMREdit
             int nMrCodeLen,
             string strMrCodePrefix)
         {
-            DataSet ds = new DataSet();
-            ds = EMREditMrPadDAL.getEmrItemIndex(strMrClass, nMrCodeLen, strMrCodePrefix);
+            DataSet ds = EMREditMrPadDAL.getEmrItemIndex(strMrClass, nMrCodeLen, strMrCodePrefix);
 
             // Tables[0] is assumed to exist. An empty DataSet would throw here.
             DataTable dt = ds.Tables[0];
@@ -492,8 +490,7 @@ namespace ELBEREX.OutpatientEMREdit
             string strMrClass,
             int nParentHandle)
         {
-            DataSet ds = new DataSet();
-            ds = EMREditMrPadDAL.getEmrKnowledgeItem(
+            DataSet ds = EMREditMrPadDAL.getEmrKnowledgeItem(
                 strMrClass,
                 nParentHandle);
             DataTable dt = ds.Tables[0];
@@ -557,8 +554,7 @@ namespace ELBEREX.OutpatientEMREdit
             int nMrCodeLen,
             string strMrCodePrefix)
         {
-            DataSet ds = new DataSet();
-            ds = EMREditMrPadDAL.getEmrItem(strMrClass, nMrCodeLen, strMrCodePrefix);
+            DataSet ds = EMREditMrPadDAL.getEmrItem(strMrClass, nMrCodeLen, strMrCodePrefix);
 
             DataTable dt = ds.Tables[0];
 
@@ -644,8 +640,7 @@ namespace ELBEREX.OutpatientEMREdit
             strSql += " WHERE (PATIENT_ID ='" + SqlQuote(EmrSysPubVar.getCurPatientID()) + "')  ";
 
             object objTemp = null;
-            DataSet dataSetPat = new DataSet();
-            dataSetPat = DALUse.Query(strSql);
+            DataSet dataSetPat = DALUse.Query(strSql);
             if (dataSetPat.Tables.Count > 0)
             {
                 DataTable dtPat = dataSetPat.Tables[0];
@@ -733,8 +728,7 @@ namespace ELBEREX.OutpatientEMREdit
             strSql += " from pat_visit ";
             // The visit ID is joined unquoted and comes from EmrSysPubVar as a number.
             strSql += " WHERE (PATIENT_ID ='" + SqlQuote(EmrSysPubVar.getCurPatientID()) + "')  and VISIT_ID=" + EmrSysPubVar.getCurPatientVisitID() + "";
-            DataSet dataSetVis = new DataSet();
-            dataSetVis = DALUse.Query(strSql);
+            DataSet dataSetVis = DALUse.Query(strSql);
             if (dataSetVis.Tables.Count > 0)
             {
                 DataTable dtVis = dataSetVis.Tables[0];
@@ -893,8 +887,7 @@ namespace ELBEREX.OutpatientEMREdit
             strSql = "SELECT WARD_CODE,DEPT_CODE,DIAGNOSIS,BED_NO,ADM_WARD_DATE_TIME ";
             strSql += " from PATS_IN_HOSPITAL ";
             strSql += " WHERE (PATIENT_ID ='" + SqlQuote(EmrSysPubVar.getCurPatientID()) + "')  and VISIT_ID=" + EmrSysPubVar.getCurPatientVisitID() + "";
-            DataSet dataSetHos = new DataSet();
-            dataSetHos = DALUse.Query(strSql);
+            DataSet dataSetHos = DALUse.Query(strSql);
             if (dataSetHos.Tables.Count > 0)
             {
                 DataTable dtHos = dataSetHos.Tables[0];
@@ -981,8 +974,7 @@ namespace ELBEREX.OutpatientEMREdit
             // Sorting by type, then number, then sub-number makes the first row the primary
             // diagnosis.
             strSql += " order by DIAGNOSIS_TYPE,DIAGNOSIS_NO,DIAGNOSIS_SUB_NO  ";
-            DataSet dataSetDiag = new DataSet();
-            dataSetDiag = DALUse.Query(strSql);
+            DataSet dataSetDiag = DALUse.Query(strSql);
             if (dataSetDiag.Tables.Count > 0)
             {
                 DataTable dtDiag = dataSetDiag.Tables[0];

@@ -29,8 +29,7 @@ namespace ELBEREX.OutpatientEMREdit
 			strSql=strSql+" (VISIT_ID ="+EmrSysPubVar.getCurPatientVisitID().ToString()+") AND ";
 			strSql=strSql+" (FILE_NAME  ='"+SqlQuote(strFileName)+"') AND (OPER_TYPE >0) AND";
 			strSql=strSql+" (NOT (USER_ID = '"+EmrSysPubVar.getUserID()+"' AND COMPUTER='"+EmrSysPubVar.getComputerName()+"'))";
-			DataSet ds=new DataSet();
-			ds=DALUse.Query(strSql);
+			DataSet ds=DALUse.Query(strSql);
 			if(ds.Tables.Count>0)
 			{
 				DataTable dt=ds.Tables[0];
@@ -53,8 +52,7 @@ namespace ELBEREX.OutpatientEMREdit
 			strSql=strSql+" WHERE (PATIENT_ID ='"+EmrSysPubVar.getCurPatientID()+"') and ";
 			strSql=strSql+" (VISIT_ID ="+EmrSysPubVar.getCurPatientVisitID().ToString()+") AND ";
 			strSql=strSql+" (FILE_NO ="+nFileNo.ToString()+")";
-			DataSet ds=new DataSet();
-			ds=DALUse.Query(strSql);
+			DataSet ds=DALUse.Query(strSql);
 			if(ds.Tables.Count>0)
 			{
 				DataTable dt=ds.Tables[0];
@@ -81,8 +79,7 @@ namespace ELBEREX.OutpatientEMREdit
 			strSql=strSql+" WHERE (PATIENT_ID ='"+EmrSysPubVar.getCurPatientID()+"') and ";
 			strSql=strSql+" (VISIT_ID ="+EmrSysPubVar.getCurPatientVisitID().ToString()+") AND ";
 			strSql=strSql+" (FILE_NAME ='"+SqlQuote(strFileName)+"') ";
-			DataSet ds=new DataSet();
-			ds=DALUse.Query(strSql);
+			DataSet ds=DALUse.Query(strSql);
 			if(ds.Tables.Count>0)
 			{
 				DataTable dt=ds.Tables[0];
@@ -99,8 +96,7 @@ namespace ELBEREX.OutpatientEMREdit
 			strSql=strSql+"  ( VISIT_ID = "+EmrSysPubVar.getCurPatientVisitID().ToString()+" ) AND ";
 			strSql=strSql+" (MR_CLASS ='"+SqlQuote(strMrClass)+"')";
 			strSql+=" order by CAPTION_DATE_TIME";
-			DataSet ds=new DataSet();
-			ds=DALUse.Query(strSql);
+			DataSet ds=DALUse.Query(strSql);
 			if(ds.Tables.Count>0)
 			{
 				DataTable dt=ds.Tables[0];
@@ -227,8 +223,7 @@ namespace ELBEREX.OutpatientEMREdit
 			string strTable="";
 			string strSql="SELECT tablename FROM emr_button_vs_table  ";
 			strSql=strSql+" WHERE buttonname ='"+SqlQuote(strButtonName)+"' ";
-			object objResult = new object();
-			objResult = DALUse.GetSingle(strSql); 
+			object objResult = DALUse.GetSingle(strSql); 
 			if (objResult != null)
 				strTable=objResult.ToString();
 			return strTable;
@@ -442,13 +437,12 @@ namespace ELBEREX.OutpatientEMREdit
 		public static DataTable getPatientPriority()
 		{
 			DataTable dt=new DataTable();
-			DataSet ds=new DataSet();
 			string strSql="SELECT REQUEST_DOCTOR_ID,PARENT_DOCTOR_ID,SUPER_DOCTOR_ID ";
 			strSql+=" FROM MR_ON_LINE";
 			strSql=strSql+" WHERE patient_id= '"+EmrSysPubVar.getCurPatientID()+"' ";
 			strSql=strSql+" AND DEPT_CODE ='"+EmrSysPubVar.getDeptCode()+"'";
 			strSql=strSql+" AND  visit_id="+EmrSysPubVar.getCurPatientVisitID().ToString();
-			ds=DALUse.Query(strSql);
+			DataSet ds=DALUse.Query(strSql);
 			if(ds.Tables.Count>0)
 			{
 				dt=ds.Tables[0];
@@ -606,8 +600,7 @@ namespace ELBEREX.OutpatientEMREdit
             string strRepositoryClass = "";
             string strSql = "SELECT ID FROM emr_dept_repository_class  ";
             strSql = strSql + " WHERE classname ='" + SqlQuote(strButtonName) + "' ";
-            object objResult = new object();
-            objResult = DALUse.GetSingle(strSql);
+            object objResult = DALUse.GetSingle(strSql);
             if (objResult != DBNull.Value)
                 strRepositoryClass = Convert.ToString(objResult);
             return strRepositoryClass;
@@ -624,7 +617,6 @@ namespace ELBEREX.OutpatientEMREdit
         public static DataTable getEmrItemIndexByName(string strMrClass, string strMrName)
         {
             DataTable dt = new DataTable();
-            DataSet ds = new DataSet();
             string strSql = "SELECT MR_CLASS,MR_CODE,MR_NAME,TEMPLET_FILE_NAME,ACCESS_PATH,MONITOR_CODE,MR_ATTR,";
             strSql += " DEPT_CODE,CREATOR_ID,CREATE_DATE_TIME,LAST_MODIFY_DATE_TIME,CONTENT_CODE,PERMISSION  FROM MR_ITEM_INDEX ";
             strSql = strSql + " WHERE ( MR_CLASS ='" + SqlQuote(strMrClass) + "' ) AND  ";
@@ -632,7 +624,7 @@ namespace ELBEREX.OutpatientEMREdit
             strSql = strSql + " ( MR_NAME ='" + SqlQuote(strMrName) + "' ) AND ";
             strSql += " (( DEPT_CODE = '*' ) OR  ";
             strSql = strSql + " ( DEPT_CODE = '" + EmrSysPubVar.getStandardDeptCode() + "' ))";
-            ds = DALUse.Query(strSql);
+            DataSet ds = DALUse.Query(strSql);
             if (ds.Tables.Count > 0)
             {
                 dt = ds.Tables[0];
