@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ELBEREX.OutpatientEMREdit.Tests
 {
-    /// <summary>Jobs 1, 5 and 2: the COM control as the host uses it.</summary>
+    /// <summary>The COM control as the host uses it.</summary>
     public class ControlTests : TestBase
     {
         private readonly UCOutpatientEMREdit control = new UCOutpatientEMREdit();

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ELBEREX.OutpatientEMREdit.Tests
 {
-    /// <summary>Jobs 6 to 14: the DALs' calls against PostgreSQL.</summary>
+    /// <summary>The DALs' calls against PostgreSQL.</summary>
     public class DalTests : TestBase
     {
         private static string[] Column(DataSet ds, string strColumn)

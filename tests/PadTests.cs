@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ELBEREX.OutpatientEMREdit.Tests
 {
-    /// <summary>Jobs 2 to 4: the template dialog, keyword buttons, keywords and the new record's fill.</summary>
+    /// <summary>The template dialog, keyword buttons, keywords and the new record's fill.</summary>
     public class PadTests : TestBase
     {
         private readonly string m_strArchive = Path.Combine(Path.GetTempPath(), "emr-archive-test");
